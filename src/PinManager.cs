@@ -1,12 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Facebook.Unity;
 using System.Linq.Expressions;
 using System.Collections.Generic;
 using System.Collections;
 using Notification;
-using Firebase.Analytics;
 
 public class PinManager : MonoBehaviour
 {

@@ -1,0 +1,6 @@
+/// <summary>
+/// The player last unlocked (GlobalData.lastUnlockedPlayerInfo).
+/// </summary>
+public class PlayerInfo
+{
+}
