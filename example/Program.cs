@@ -15,6 +15,7 @@ Console.WriteLine($"theme shown: track {Shown(pins.platform)}, camera {Shown(pin
 	+ $"shuffle platform {Shown(PlatformManager.Instance.platform)}, particles {Rgb(pins.ps1.material.color)} {Rgb(pins.ps2.material.color)}");
 
 bool popup = false;
+List<GameObject> shown = new List<GameObject>();
 int frame = 0;
 while (!GlobalData.isGameOver && frame < 30 * 60)
 {
@@ -25,8 +26,12 @@ while (!GlobalData.isGameOver && frame < 30 * 60)
 		popup = !popup;
 		Console.WriteLine(popup ? $"popup: {Notify.Instance.title.text}" : "popup closed");
 	}
-	List<string> seen = new[] { pins.pinList, pins.bottleList, pins.bulbList, pins.starList, pins.spikesList, pins.pwList, pins.lifeList }
-		.SelectMany(list => list).Where(go => go.activeSelf).Select(Describe).ToList();
+	List<GameObject> targets = new[] { pins.pinList, pins.bottleList, pins.bulbList, pins.starList, pins.spikesList, pins.pwList, pins.lifeList }
+		.SelectMany(list => list).Where(go => go.activeSelf).ToList();
+	foreach (GameObject target in targets.Except(shown))
+		Console.WriteLine($"t={frame / 60f:F2} new {Describe(target)}");
+	shown = targets;
+	List<string> seen = targets.Select(Describe).ToList();
 	if (pins.timeBar.gameObject.activeSelf)
 		seen.Add($"bar {pins.timeBar.fillAmount:F2} {Rgb(pins.timeBar.color)}");
 	if (frame % 15 == 0 && seen.Count > 0)

@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		public Transform transform => gameObject.transform;
 
-		public override string name { get => gameObject.name; set => gameObject.name = value; }
-
 		internal override bool alive => gameObject.alive;
 
 		public T GetComponent<T>() where T : Component
@@ -78,7 +76,7 @@ namespace UnityEngine
 			set => localEulerAngles = parentTransform == null ? value : value - parentTransform.eulerAngles;
 		}
 
-		public Transform parent { get => parentTransform; set => SetParent(value); }
+		public Transform parent => parentTransform;
 
 		public int childCount => children.Count;
 
@@ -134,7 +132,7 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 
-		public Material[] materials { get; set; } = { new Material() };
+		public Material[] materials { get; private set; } = { new Material() };
 
 		public Material material => materials[0];
 

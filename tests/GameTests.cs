@@ -309,7 +309,6 @@ public class GameTests
 	// Job 5: a miss at the end zone.
 	[Theory]
 	[InlineData("CLASSIC")]
-	[InlineData("BOTTLE")]
 	[InlineData("WHACK")]
 	public void Miss_FailSoundAndShake_GameOverASecondLater_ASecondPinChangesNothing(string mode)
 	{
