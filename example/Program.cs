@@ -43,7 +43,7 @@ Console.WriteLine(GlobalData.isGameOver ? $"game over at t={frame / 60f:F2}, gam
 string Describe(GameObject go)
 {
 	string text = $"{go.name} ({go.transform.position.x:F2}, {go.transform.position.y:F2})";
-	Renderer mesh = go.GetComponent<MeshRenderer>() ?? (go.transform.childCount > 0 ? Mesh(go.transform.GetChild(0)) : null);
+	Renderer mesh = Mesh(go.transform);
 	if (GameModeManager.IsFinalMode(FinalGameMode.VANISH) && mesh != null)
 		text += mesh.enabled ? $" alpha {mesh.material.color.a:F2}" : " hidden";
 	if (pins.listObs.TryGetValue(go, out GameObject hole) && hole.activeSelf)
@@ -51,9 +51,10 @@ string Describe(GameObject go)
 	return text;
 }
 
+// The first mesh renderer down the first children: the pin itself, a bulb's child, a bottle's grandchild.
 static Renderer Mesh(Transform t)
 {
-	return t.GetComponent<MeshRenderer>() ?? (t.childCount > 0 ? t.GetChild(0).GetComponent<MeshRenderer>() : null);
+	return t.GetComponent<MeshRenderer>() ?? (t.childCount > 0 ? Mesh(t.GetChild(0)) : null);
 }
 
 // The themes shown, of those under themes.
