@@ -169,7 +169,6 @@ public class PinManager : MonoBehaviour
 		{
 			CURRENT_MOVE_SPEED = MOVE_SPEED_CLASSIC;
 		}
-		CURRENT_MOVE_SPEED = 8f;
 		Instance.moveSpeed = CURRENT_MOVE_SPEED;
 
 		timeRemain = 15.5f;

@@ -428,7 +428,7 @@ public class GameTests
 		pins.SetModeSpeed();
 		pins.ResetDelayTime();
 
-		Assert.Equal(8f, pins.moveSpeed);
+		Assert.Equal(6.5f, pins.moveSpeed);
 		Assert.Equal(15.5f, pins.timeRemain);
 		Run(0.9f);
 		Assert.Equal(15.5f, pins.timeRemain);
