@@ -31,10 +31,9 @@ public class GlobalData : MonoBehaviour {
 	public const string LVL_GAMEOVER = "Gameover";
 	public const string LVL_FACEBOOK = "Gameplay-1";
 	/// <summary>
-	/// This is static rather than const, so it can be reassigned at runtime. By default it names
-	/// the same scene as LVL_GAME.
+	/// This is static rather than const, so it can be reassigned at runtime.
 	/// </summary>
-	public static string LVL_MENU = "GamePlay";
+	public static string LVL_MENU = LVL_GAME;
 
 	public const string First_Tutorial = "FirstTutorial";
 
