@@ -73,7 +73,7 @@ public class GameTests
 			Assert.Equal(i == theme, themes.transform.GetChild(i).gameObject.activeSelf);
 	}
 
-	// Job 1: start a round.
+	// Start a round.
 	[Fact]
 	public void Start_NoModeChosen_ClassicWithTheLocalizedLabelAndThePools()
 	{
@@ -116,7 +116,7 @@ public class GameTests
 		Assert.True(Targets(pins).Count > 1);
 	}
 
-	// Job 2: spawn targets.
+	// Spawn targets.
 	[Theory]
 	[InlineData("CLASSIC", 0, "Pin", 0.12f)]
 	[InlineData("BOTTLE", 0, "Bottle", 0.365f)]
@@ -205,7 +205,7 @@ public class GameTests
 		Assert.All(Gaps("WHACK", false), gap => Assert.True(Math.Abs(gap - 0.43f * 1.4f) < 1e-4 || (gap >= 0.7f && gap <= 0.91f)));
 	}
 
-	// Job 3: move and recycle targets.
+	// Move and recycle targets.
 	[Fact]
 	public void Move_TargetsRunRightAtTheirSpeed_RecycledPastTen_ThenTheNextComes()
 	{
@@ -260,7 +260,7 @@ public class GameTests
 		Assert.Equal(-1.4f, hole.transform.position.y, 3);
 	}
 
-	// Job 4: time runs out.
+	// Time runs out.
 	[Fact]
 	public void TimeUp_BarHoldsDrainsAndBlinks_ThenPopupClosedASecondLater_GameOverHalfASecondAfter()
 	{
@@ -306,7 +306,7 @@ public class GameTests
 		Assert.Equal(0f, pins.timeRemain);
 	}
 
-	// Job 5: a miss at the end zone.
+	// A miss at the end zone.
 	[Theory]
 	[InlineData("CLASSIC")]
 	[InlineData("WHACK")]
@@ -393,7 +393,7 @@ public class GameTests
 		Assert.All(passed, pin => Assert.NotEqual(pins.colorPin.ToString(), pin.name));
 	}
 
-	// Job 6: themes.
+	// Themes.
 	[Fact]
 	public void Themes_TheCurrentPlatformAloneOnTrackCameraAndHoles_ParticlesInItsColour()
 	{
@@ -419,7 +419,7 @@ public class GameTests
 		Assert.Empty(Targets(pins));
 	}
 
-	// Job 7: re-arming.
+	// Re-arming.
 	[Fact]
 	public void ReArm_SetModeSpeed_ResetDelayTime_GameModeName()
 	{
